@@ -1,0 +1,15 @@
+namespace Cyvora.CLRxLint {
+    /// <summary>
+    /// Base class for all desciptors.
+    /// </summary>
+    internal abstract class CLRxLintDescriptor {
+        //---------------------------------------------------
+        // Protected
+        //---------------------------------------------------
+        /// <summary>
+        /// Abstract class.
+        /// </summary>
+        protected CLRxLintDescriptor() : base() {
+        }
+    }
+}
