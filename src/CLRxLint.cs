@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using Cyvora.CLRxLint.Attrs;
 
+[assembly: CheckedExceptions(typeof(Cyvora.CLRxLint.CLRxLintError))]
+
 namespace Cyvora.CLRxLint
 {
 	// ****************

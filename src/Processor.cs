@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Security;
 using Cyvora.CLRxLint.Attrs;
-using Cyvora.CLRxLint.Regex;
+using Cyvora.CLRxLint.RegexGen;
 
 namespace Cyvora.CLRxLint
 {
@@ -1123,7 +1123,7 @@ namespace Cyvora.CLRxLint
 		[Throws("Cyvora.CLRxLint.CLRxLintError")]
 		private string ParseName(MsilLexer lexer)
 		{
-			return GetNonNullTok(lexer, LexerStates.STATE_QID_DOT_NAME).Sval;
+			return GetNonNullTok(lexer, LexerStates.STATE_DOTTEDNAME).Sval;
 		}
 
 		[Throws("Cyvora.CLRxLint.CLRxLintError")]
@@ -1351,31 +1351,31 @@ namespace Cyvora.CLRxLint
 			switch (tok.TokId)
 			{
 				case TokIds.KW_BOOL:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_BOOLEAN);
+					type = new TypeDescriptor(TypeIds.BOOL);
 					break;
 				case TokIds.KW_CHAR:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_CHAR);
+					type = new TypeDescriptor(TypeIds.CHAR);
 					break;
 				case TokIds.KW_CLASS:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_CLASS, ParseClassName(lexer, moduleDx));
+					type = new TypeDescriptor(TypeIds.CLASS, ParseClassName(lexer, moduleDx));
 					break;
 				case TokIds.KW_INT16:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_I2);
+					type = new TypeDescriptor(TypeIds.INT16);
 					break;
 				case TokIds.KW_INT64:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_I8);
+					type = new TypeDescriptor(TypeIds.INT64);
 					break;
 				case TokIds.KW_FLOAT64:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_R8);
+					type = new TypeDescriptor(TypeIds.FLOAT64);
 					break;
 				case TokIds.KW_FLOAT32:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_R4);
+					type = new TypeDescriptor(TypeIds.FLOAT32);
 					break;
 				case TokIds.KW_INT8:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_I1);
+					type = new TypeDescriptor(TypeIds.INT8);
 					break;
 				case TokIds.KW_INT32:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_I4);
+					type = new TypeDescriptor(TypeIds.INT32);
 					break;
 				case TokIds.KW_METHOD:
 					throw new RecoverableParserError("Method pointers are not supported in this version.");
@@ -1385,17 +1385,17 @@ namespace Cyvora.CLRxLint
 					switch (tok.TokId)
 					{
 						case TokIds.KW_INT:
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_I);
+							type = new TypeDescriptor(TypeIds.NINT);
 							break;
 						case TokIds.KW_FLOAT:
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_R);
+							type = new TypeDescriptor(TypeIds.NFLOAT);
 							break;
 						case TokIds.KW_UNSIGNED:
 						{
 							tok = GetNonNullTok(lexer, LexerStates.STATE_RESERVED_WORD);
 							if (tok.TokId == TokIds.KW_INT) 
 							{
-								type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_U);
+								type = new TypeDescriptor(TypeIds.NUINT);
 								break;
 							}
 							throw new CLRxLintError("Unvalid unsingned native type.");
@@ -1406,24 +1406,24 @@ namespace Cyvora.CLRxLint
 					break;
 				}
 				case TokIds.KW_OBJECT:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_OBJECT);
+					type = new TypeDescriptor(TypeIds.OBJECT);
 					break;
 				case TokIds.KW_TYPEDREF:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_TYPEDBYREF);
+					type = new TypeDescriptor(TypeIds.TYPEDREF);
 					break;
 				case TokIds.KW_VOID:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_VOID);
+					type = new TypeDescriptor(TypeIds.VOID);
 					break;
 				case TokIds.KW_STRING:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_STRING);
+					type = new TypeDescriptor(TypeIds.STRING);
 					break;
 				case TokIds.KW_VALUETYPE:
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_VALUETYPE, ParseClassName(lexer, moduleDx));
+					type = new TypeDescriptor(TypeIds.VALUETYPE, ParseClassName(lexer, moduleDx));
 					break;
 				case TokIds.KW_VALUE: 
 				{
 					ILCheck(GetNonNullTok(lexer, LexerStates.STATE_RESERVED_WORD).TokId == TokIds.KW_CLASS);
-					type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_INTERNAL, ParseClassName(lexer, moduleDx));
+					type = new TypeDescriptor(TypeIds.VALUE_CLASS, ParseClassName(lexer, moduleDx));
 					break;
 				}
 				case TokIds.KW_UNSIGNED:
@@ -1432,16 +1432,16 @@ namespace Cyvora.CLRxLint
 					switch (tok.TokId)
 					{
 						case TokIds.KW_INT8:
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_U1);
+							type = new TypeDescriptor(TypeIds.UINT8);
 							break;
 						case TokIds.KW_INT16:
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_U2);
+							type = new TypeDescriptor(TypeIds.UINT16);
 							break;
 						case TokIds.KW_INT64:
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_U8);
+							type = new TypeDescriptor(TypeIds.UINT64);
 							break;
 						case TokIds.KW_INT32:
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_U4);
+							type = new TypeDescriptor(TypeIds.UINT32);
 							break;
 						default:
 							throw new CLRxLintError("Unvalid unsigned type.");
@@ -1459,23 +1459,23 @@ namespace Cyvora.CLRxLint
 				switch (tok.TokId)
 				{
 					case (TokIds) '&': 
-						type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_BYREF, type);
+						type = new TypeDescriptor(TypeIds.REFERENCE, type);
 						break;
 					case (TokIds) '*': 
-						type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_PTR, type);
+						type = new TypeDescriptor(TypeIds.POINTER, type);
 						break;
 					case TokIds.KW_PINNED: 
-						type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_PINNED, type);
+						type = new TypeDescriptor(TypeIds.PINNED, type);
 						break;
 					case TokIds.KW_MODREQ:
 						// Custom modifier class names are read and discarded; only the wrapping
 						// kind is kept.
 						SkipClassNameInBrackets(lexer, moduleDx);
-						type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_CMOD_REQD, type);
+						type = new TypeDescriptor(TypeIds.MODREQ, type);
 						break;
 					case TokIds.KW_MODOPT:
 						SkipClassNameInBrackets(lexer, moduleDx);
-						type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_CMOD_OPT, type);
+						type = new TypeDescriptor(TypeIds.MODOPT, type);
 						break;
 					//we do not support other array forms
 					case (TokIds) '[':
@@ -1486,7 +1486,7 @@ namespace Cyvora.CLRxLint
 						{
 							int dims = ParseBounds(lexer);
 							ILCharTermCheck(lexer, ']');
-							type = new TypeDescriptor(TypeIds.ELEMENT_TYPE_ARRAY, type);
+							type = new TypeDescriptor(TypeIds.ARRAY, type);
 							type.Dims = dims;
 							break;
 						}
@@ -2682,7 +2682,7 @@ namespace Cyvora.CLRxLint
 						break;
 					}
 					// The vector marker is allowed among variant suffixes.
-					case TokIds.VECTOR:
+					case TokIds.KW_VECTOR:
 						break;
 					default:
 						lexer.PutBack(tok);
@@ -2826,7 +2826,7 @@ namespace Cyvora.CLRxLint
 					{
 						//namespace ::= DIR_NAMESPACE dotname LBRACE nestedClassDecl* nestedCustomAttr* RBRACE
 						Assertion.PreCondition(currModuleDx != null);
-						string nsName = GetNonNullTok(lexer, LexerStates.STATE_QID_DOT_NAME).Sval;
+						string nsName = GetNonNullTok(lexer, LexerStates.STATE_DOTTEDNAME).Sval;
 						//assuming that name contains no brackets
 						ILCheck(GetNonNullTok(lexer, LexerStates.STATE_CHAR_TERM).Cval == '{');
 						// Braces are counted from the namespace's opening brace, as in ParseClass.
