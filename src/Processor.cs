@@ -1618,7 +1618,7 @@ namespace Cyvora.CLRxLint
 			// Namespace classes are joined with '.', nested ones with '+', matching reflection
 			// FullName.
 			if (prefix.Length == 0)
-				label = ParseId(lexer);
+				label = ParseName(lexer);
 			else
 				label = prefix + ((nested) ? '+' : '.') + ParseId(lexer); //for nested class have '+'
 
@@ -2876,14 +2876,12 @@ namespace Cyvora.CLRxLint
 			//get path to main il disassembler
 			IOsInterface nativeApi = OsMgr.Impl;
 			string sdkRoot = nativeApi.GetDotNetInstallRoot();
-			path.Append('\"');
 			path.Append(sdkRoot);
 			// The install root is joined with a single separator, for example "C:\Fx" becomes
 			// "C:\Fx\Bin\ildasm.exe".
 			if (sdkRoot[sdkRoot.Length-1] != '\\')
 				path.Append('\\');
 			path.Append("Bin\\ildasm.exe");
-			path.Append('\"');
 
 			StringBuilder arguments = new StringBuilder();
 			 
