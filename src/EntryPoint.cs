@@ -140,9 +140,8 @@ namespace Cyvora.CLRxLint
                 {
                     String arg = args[i];
                 
-                    // An empty argument would throw IndexOutOfRangeException here, which the
-                    // CLRxLintError handler does not catch.
-                    if (arg[0] == '-' || arg[0] == '/')
+                    // An empty argument is rejected as an invalid option.
+                    if (arg.Length == 0 || arg[0] == '-' || arg[0] == '/')
                     {
                         EnsureArgs(arg.Length > 1, "Invalid option: " + arg);
                         // Only the second character selects the option, so "-sx" is read as -s.
@@ -204,9 +203,9 @@ namespace Cyvora.CLRxLint
                                 String line;
                                 while((line = stream.ReadLine()) != null)
                                 {
-                                    // Each line is trimmed, but blank lines are still added as
-                                    // empty entries.
-                                    asmDsplPaths.Add(line.Trim());
+                                    // Each line is trimmed, and blank lines are passed over.
+                                    if (line.Trim().Length > 0)
+                                        asmDsplPaths.Add(line.Trim());
                                 }
                                 stream.Close();
                             }

@@ -704,7 +704,7 @@ namespace Cyvora.CLRxLint
 					// A declared assembly type counts as used when a method throws that type or a
 					// subtype of it.
 					if (type.Equals(typeAttrUsed) || type.IsAssignableFrom(typeAttrUsed))
-						asmTypes.RemoveAt(i);
+						asmTypes.RemoveAt(i--);
 				}
 			}
 		}

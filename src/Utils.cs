@@ -47,7 +47,7 @@ namespace Cyvora.CLRxLint
                     }
 
                     // Mismatched characters that are not ASCII letters fall through both checks
-                    // and the loop carries on, so such a pair does not cause a false result.
+                    // and give false.
                     if(ch1 >= 'a' && ch1 <= 'z')
                     {
                         if(ch1 - CASE_DIFF != ch2)
@@ -56,6 +56,7 @@ namespace Cyvora.CLRxLint
                         }
                         continue;
                     }
+                    return false;
                 }
             }
             return true;
