@@ -86,7 +86,7 @@ namespace Cyvora.CLRxLint
 										{ Ensure(invariant, msg); }
 
 		private static void		Ensure(bool condition, string msg) 
-										{ }
+										{ if (!condition) throw new Assertion(msg); }
 
 		internal Assertion(string msg)						: base(msg) {}
 		internal Assertion(string msg, Exception inner)	: base(msg, inner) {}
