@@ -1040,13 +1040,14 @@ namespace Cyvora.CLRxLint
 			Assertion.PreCondition(bracket == '{' || bracket == '}');
 			buffer.Clear();
 			StringBuilder buf = new StringBuilder(10);
+			int ch;
 			try
 			{
 				do
 				{
 					SkipComments();
 				} 
-				while (ParseString(buf) != null || reader.Read() != bracket);
+				while (ParseString(buf) != null || ((ch = reader.Read()) != bracket && ch != -1));
 			}
 			catch(IOException ex)
 			{
@@ -1239,9 +1240,9 @@ namespace Cyvora.CLRxLint
 							return res;
 						if((res = ParseEllipsis()) != null)
 							return res;
-						if((res = ParseInt(buf)) != null)
-							return res;
 						if((res = ParseFloat(buf)) != null)
+							return res;
+						if((res = ParseInt(buf)) != null)
 							return res;
 
 						int ch = this.reader.Read();
