@@ -216,8 +216,8 @@ namespace Cyvora.CLRxLint
         /// method name or arguments.</returns>
         internal static bool IsDistinct(MethodBase m1, MethodBase m2)
         {
-            // Parameters are compared by full type name only; parameter names and return types are
-            // ignored.
+            // Parameters are compared by type name only (a generic parameter has no full name);
+            // parameter names and return types are ignored.
             if (!m1.Name.Equals(m2.Name))
             {
                 return true;
@@ -233,7 +233,7 @@ namespace Cyvora.CLRxLint
 
             for(int i=0 ; i < params1.Length ; i++)
             {
-                if(!params1[i].ParameterType.FullName.Equals(params2[i].ParameterType.FullName))
+                if(!params1[i].ParameterType.ToString().Equals(params2[i].ParameterType.ToString()))
                 {
                     return true;
                 }
