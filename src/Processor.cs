@@ -62,13 +62,25 @@ namespace Cyvora.CLRxLint
 			{
 				// A method that took part in a call cycle was left IN_PROGRESS and queued in
 				// revisit. It is reset to MSIL_OK and analysed again, now that its callees have
-				// final states. The queue is drained first-in first-out.
+				// final states. The queue is drained first-in first-out. Its first pass already
+				// reported everything the second one can find, so the second one is not reported.
 				while (revisit.Count > 0)
 				{
 					MethodDescriptor methodDx = (MethodDescriptor) revisit[0];
 					revisit.RemoveAt(0);
 					methodDx.State =  MethodState.MSIL_OK;
-					AnalyzeMethod(methodDx);
+					ProcessingResult reported = result;
+					result = new ProcessingResult();
+					Logger.SetTo(TextWriter.Null);
+					try
+					{
+						AnalyzeMethod(methodDx);
+					}
+					finally
+					{
+						Logger.SetTo(Console.Out);
+						result = reported;
+					}
 					// A second pass must always end the method in a DONE state; anything else
 					// means the state machine was broken.
 					switch (methodDx.State)
@@ -741,14 +753,16 @@ namespace Cyvora.CLRxLint
 			}
 			catch (ReflectionTypeLoadException err)
 			{
-				// When GetTypes fails, classes already processed before the exception are kept.
-				// Each null entry in Types is reported with the loader message at the same index.
-				int count = err.LoaderExceptions.Length;
-				for (int i = 0; i < count; i++)
+				// When GetTypes fails, the types that did load are processed, and each loader
+				// message is reported. Types holds a null for each failed type, while
+				// LoaderExceptions holds only the failures, so the two are not matched by index.
+				foreach (Type type in err.Types)
 				{
-					if (err.Types[i] == null)
-						result.Add((byte)ResultCat.Warning, moduleDx.AsmDx.DisplayName, err.LoaderExceptions[i].Message);
+					if (type != null)
+						moduleDx.AddClass(ProcessType(type, moduleDx));
 				}
+				foreach (Exception loaderErr in err.LoaderExceptions)
+					result.Add((byte)ResultCat.Warning, moduleDx.AsmDx.DisplayName, loaderErr.Message);
 			}
 			//region checking signature descriptors for global methods
 			{

@@ -98,10 +98,11 @@ namespace Cyvora.CLRxLint.Tests
 			Assert.Contains("WARNING: Rules => Exception Rules.RuleError is never thrown in method 'Void Rules.Calls::NeverThrows()'.", output);
 			Assert.Contains("WARNING: Rules => Exception Rules.RuleError is caught but might never be thrown in method 'Void Rules.Calls::CatchesNeverThrown()'.", output);
 			Assert.Equal(1, Count(output, "Calling method 'Void Rules.Calls::CycleA(Int32 n)' throws unhandled exception 'Rules.RuleError' in method 'Void Rules.Calls::CycleB(Int32 n)'."));
+			Assert.Equal(1, Count(output, "Calling method 'Void Rules.Calls::Thrower()' throws unhandled exception 'Rules.RuleError' in method 'Void Rules.Calls::CycleB(Int32 n)'."));
 			Assert.DoesNotContain("CallsCaught", output);
 			Assert.DoesNotContain("CallsDeclared", output);
 			Assert.DoesNotContain("in method 'Void Rules.Calls::CycleA", output);
-			Assert.Contains("Total: 4 errors, 2 warnings", output);
+			Assert.Contains("Total: 5 errors, 2 warnings", output);
 		}
 
 		[Fact]
@@ -120,6 +121,10 @@ namespace Cyvora.CLRxLint.Tests
 			Assert.Contains("WARNING: AttrErrors => Double exception type 'AttrErrors.AttrError' declaration in method: Void AttrErrors.Decls::Twice()", output);
 			Assert.Contains("WARNING: AttrErrors => Derived exceptions 'AttrErrors.AttrError' and 'AttrErrors.SubError' should not be used in declaration of method: Void AttrErrors.Decls::Derived(). Use supertype only.", output);
 			Assert.Contains("Total: 3 errors, 2 warnings", output);
+
+			// Look-alike overloads over generic parameters (whose types have no full name).
+			Run(out output, "-l", "-t", "-s", "mscorlib");
+			Assert.DoesNotContain("CLR system error", output);
 		}
 
 		[Fact]
