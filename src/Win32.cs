@@ -78,7 +78,9 @@ namespace Cyvora.CLRxLint {
                 String val;
                 
                 // Check 1.0/1.1:
-                val = GetValue(GetDotNetRootKey(), "Version");
+                regKey = GetDotNetRootKey();
+                val = GetValue(regKey, "Version");
+                regKey.Close();
                 if (val != null) {
                     return "Microsoft(R) .NET SDK, ver. " + val + " installed.";
                 }
@@ -88,6 +90,7 @@ namespace Cyvora.CLRxLint {
                 regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\ASP.NET");
                 if (regKey != null) {
                     val = GetValue(regKey, "RootVer");
+                    regKey.Close();
                 }
                 if (val != null) {
                     return "Microsoft(R) .NET SDK, ver. " + val + " installed.";
@@ -95,10 +98,14 @@ namespace Cyvora.CLRxLint {
 
                 // Check 2.0/3.0 beta/3.0 RC:
                 regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\NET Framework Setup\\Product");
-                // Reports only the first product subkey name. If the key exists but has no
-                // subkeys, indexing [0] throws IndexOutOfRangeException, which is not caught here.
+                // Reports only the first product subkey name. A key with no subkeys counts as not
+                // detected.
                 if (regKey != null) {
-                    return regKey.GetSubKeyNames()[0] + " installed.";
+                    string[] names = regKey.GetSubKeyNames();
+                    regKey.Close();
+                    if (names.Length > 0) {
+                        return names[0] + " installed.";
+                    }
                 }
                 return "Microsoft(R) .NET SDK cannot be detected.";
             }
@@ -132,6 +139,9 @@ namespace Cyvora.CLRxLint {
                 throw new CLRxLintError(
                     "User does not have permissions to access Registry key: " + dotNetKey,
                     e);
+            }
+            finally {
+                dotNetKey.Close();
             }
         }
     }
