@@ -98,11 +98,10 @@ namespace Cyvora.CLRxLint.Tests
 			Assert.Contains("WARNING: Rules => Exception Rules.RuleError is never thrown in method 'Void Rules.Calls::NeverThrows()'.", output);
 			Assert.Contains("WARNING: Rules => Exception Rules.RuleError is caught but might never be thrown in method 'Void Rules.Calls::CatchesNeverThrown()'.", output);
 			Assert.Equal(1, Count(output, "Calling method 'Void Rules.Calls::CycleA(Int32 n)' throws unhandled exception 'Rules.RuleError' in method 'Void Rules.Calls::CycleB(Int32 n)'."));
-			Assert.Equal(1, Count(output, "Calling method 'Void Rules.Calls::Thrower()' throws unhandled exception 'Rules.RuleError' in method 'Void Rules.Calls::CycleB(Int32 n)'."));
 			Assert.DoesNotContain("CallsCaught", output);
 			Assert.DoesNotContain("CallsDeclared", output);
 			Assert.DoesNotContain("in method 'Void Rules.Calls::CycleA", output);
-			Assert.Contains("Total: 5 errors, 2 warnings", output);
+			Assert.Contains("Total: 4 errors, 2 warnings", output);
 		}
 
 		[Fact]

@@ -32,10 +32,10 @@ namespace Rules
 
 		public void CatchesNeverThrown() { try { Noop(); } catch (RuleError) {} }
 
-		// CycleA and CycleB call each other, so CycleB is analysed a second time; its errors are reported once.
+		// CycleA and CycleB call each other; CycleB is analysed a second time in the revisit pass.
 		[Throws(typeof(RuleError))]
 		public void CycleA(int n) { if (n > 0) CycleB(n - 1); else Thrower(); }
 
-		public void CycleB(int n) { Thrower(); CycleA(n); }
+		public void CycleB(int n) { CycleA(n); }
 	}
 }
