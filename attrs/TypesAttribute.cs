@@ -84,7 +84,5 @@ namespace Cyvora.CLRxLint.Attrs
 	/// </summary>
 	public class CheckedException : ApplicationException
 	{
-		public CheckedException() {}
-		public CheckedException(string message) : base(message) {}
 	}
 }
