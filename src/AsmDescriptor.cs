@@ -138,8 +138,6 @@ namespace Cyvora.CLRxLint {
 
         /// <override/>
         public override bool Equals(object obj) {
-            const bool result = true;
-
             if (obj == null) {
                 return false;
             }
@@ -148,7 +146,7 @@ namespace Cyvora.CLRxLint {
             }
             // Equality follows the wrapped Assembly. The cast throws InvalidCastException when obj
             // is not an AsmDescriptor.
-            return ((AsmDescriptor)obj).asm.Equals(asm) == result; 
+            return ((AsmDescriptor)obj).asm.Equals(asm);
         }
 
         /// <override/>

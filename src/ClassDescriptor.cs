@@ -88,10 +88,8 @@ namespace Cyvora.CLRxLint {
         /// <param name="info">Method info.</param>
         /// <returns>True if found, otherwise false.</returns>
         internal bool ContainsMethod(MethodBase info) {
-            const bool result = true;
-
             // Matches by name only, so any overload with that name counts as contained.
-            return (methods.ContainsKey(info.Name) == result);
+            return methods.ContainsKey(info.Name);
         }
 
         /// <summary>
@@ -100,9 +98,7 @@ namespace Cyvora.CLRxLint {
         /// <param name="methodDx">Method descriptor.</param>
         /// <returns>True if found, otherwise false.</returns>
         internal bool ContainsMethod(MethodDescriptor methodDx) {
-            const bool result = true;
-
-            return (methods.ContainsKey(methodDx.Name) == result);
+            return methods.ContainsKey(methodDx.Name);
         }
 
         //---------------------------------------------------
@@ -111,8 +107,6 @@ namespace Cyvora.CLRxLint {
         
         /// <override/>
         public override bool Equals(object obj) {
-            const bool result = true;
-
             // Equality delegates to the class name descriptor, so two descriptors with equal names
             // are equal even if they come from different module objects.
             if (obj == null || !(obj is ClassDescriptor)) {
@@ -121,7 +115,7 @@ namespace Cyvora.CLRxLint {
             if (obj == this) {
                 return true;
             }
-            return (((ClassDescriptor)obj).classNameDx.Equals(classNameDx) == result); 
+            return ((ClassDescriptor)obj).classNameDx.Equals(classNameDx);
         }
         
         /// <override/>

@@ -87,8 +87,6 @@ namespace Cyvora.CLRxLint {
 
         /// <override/>
         public override bool Equals(object obj) {
-            const bool result = true;
-            
             if (obj == null) {
                 return false;
             }
@@ -104,16 +102,16 @@ namespace Cyvora.CLRxLint {
             }
             if (isResolved) {
                 // Resolved names compare by module and class name.
-                return moduleDx.Equals(descr.moduleDx) && className.Equals(descr.className) == result;
+                return moduleDx.Equals(descr.moduleDx) && className.Equals(descr.className);
             }
             // The unresolved constructor rejects a null qualifAsmName, so the module-name branch
             // is reached only if that precondition is not enforced.
             if (qualifAsmName == null) {
-                return qualifModuleName.Equals(descr.qualifModuleName) && className.Equals(descr.className) == result;
+                return qualifModuleName.Equals(descr.qualifModuleName) && className.Equals(descr.className);
             }
             // Assembly names are compared case-sensitively here, even though the declared name may
             // differ in case.
-            return qualifAsmName.Equals(descr.qualifAsmName) && className.Equals(descr.className) == result;
+            return qualifAsmName.Equals(descr.qualifAsmName) && className.Equals(descr.className);
         }
 
         /// <override/>

@@ -90,8 +90,6 @@ namespace Cyvora.CLRxLint {
 
         /// <override/>
         public override bool Equals(object obj) {
-            const bool result = true;
-
             if (obj == null) {
                 return false;
             }
@@ -100,7 +98,7 @@ namespace Cyvora.CLRxLint {
             }
             // Equality and hashing follow the reflected MethodBase. The cast throws when obj is of
             // another type.
-            return ((MethodDescriptor)obj).info.Equals(info) == result;
+            return ((MethodDescriptor)obj).info.Equals(info);
         }
 
         /// <override/>

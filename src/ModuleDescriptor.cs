@@ -108,9 +108,7 @@ namespace Cyvora.CLRxLint {
         /// <param name="name">Class name.</param>
         /// <returns>True if found, otherwise false.</returns>
         internal bool ContainsClass(string name) {
-            const bool result = true;
-            
-            return (classes.ContainsKey(name)) == result;
+            return classes.ContainsKey(name);
         }
         
         //---------------------------------------------------
@@ -119,8 +117,6 @@ namespace Cyvora.CLRxLint {
 
         /// <override/>
         public override bool Equals(object obj) {
-            const bool result = true;
-            
             if (obj == null) {
                 return false;
             }
@@ -128,7 +124,7 @@ namespace Cyvora.CLRxLint {
                 return true;
             }
             // The cast throws when obj is not a ModuleDescriptor.
-            return module.Equals(((ModuleDescriptor)obj).Module) == result;
+            return module.Equals(((ModuleDescriptor)obj).Module);
         }
 
         /// <override/>

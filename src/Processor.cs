@@ -1143,8 +1143,7 @@ namespace Cyvora.CLRxLint
 		[Throws("Cyvora.CLRxLint.CLRxLintError")]
 		private void ILCheck(bool condition)
 		{
-			bool conditionTruth = true;
-			CLRxLintError.Ensure(condition == conditionTruth, "Cannot parse assembly IL code.");
+			CLRxLintError.Ensure(condition, "Cannot parse assembly IL code.");
 		}
 
 		[Throws("Cyvora.CLRxLint.RecoverableParserError")]
@@ -1693,7 +1692,6 @@ namespace Cyvora.CLRxLint
 		[Throws("Cyvora.CLRxLint.CLRxLintError")]
 		private void ParseMethod(MsilLexer lexer, CLRxLintDescriptor dx)
 		{
-			bool mangled = true;
 			// The order of these skips follows the IL method header: attributes, calling
 			// convention, parameter attributes, then the return type.
 			SkipMethodAttr(lexer);
@@ -1817,7 +1815,7 @@ namespace Cyvora.CLRxLint
 								SkipUntilBracket('}', lexer);
 								return;
 							}
-							Assertion.Invariant(methodDx.IsOverloaded == mangled);
+							Assertion.Invariant(methodDx.IsOverloaded);
 						}
 						catch (CLRxLintError err)
 						{

@@ -64,10 +64,9 @@ namespace Cyvora.CLRxLint
 
         internal static bool IsAssignable(Type leftType, Type rightType)
         {
-            bool TRUE = true;
             // True when both types are equal or a value of rightType can be assigned to a leftType
             // variable.
-            return (leftType.Equals(rightType) || leftType.IsAssignableFrom(rightType) == TRUE);
+            return leftType.Equals(rightType) || leftType.IsAssignableFrom(rightType);
         }
 
         /// <summary>

@@ -268,7 +268,6 @@ namespace Cyvora.CLRxLint
 
 		internal bool IsEqualType(System.Type type)
 		{
-			bool result = true;
 			switch (id)
 			{
 				case TypeIds.CLASS:
@@ -297,13 +296,13 @@ namespace Cyvora.CLRxLint
 				case TypeIds.PINNED:
 				case TypeIds.MODREQ:
 				case TypeIds.MODOPT:
-					return CompareType(type) == result;
+					return CompareType(type);
 				// Pointer and array kinds also check the reflected type's shape; every other kind
 				// relies on assembly and name alone.
 				case TypeIds.POINTER:
-					return type.IsPointer && CompareType(type) == result;
+					return type.IsPointer && CompareType(type);
 				case TypeIds.ARRAY:
-					return type.IsArray && CompareType(type) == result;
+					return type.IsArray && CompareType(type);
 				default:
 					throw new Assertion("Invalid MSIL type: " + id);
 			}
@@ -315,9 +314,7 @@ namespace Cyvora.CLRxLint
 		/// </summary>
 		private bool CompareType(System.Type type)
 		{
-			return
-				true ==
-				(type.Assembly.GetName().Name.Equals(asmName) && type.FullName.Equals(TypeStr));
+			return type.Assembly.GetName().Name.Equals(asmName) && type.FullName.Equals(TypeStr);
 		}
 	}
 
@@ -341,7 +338,7 @@ namespace Cyvora.CLRxLint
 
 		internal static bool ContainsAsm(String name)
 		{
-			return (fullNameAsms.ContainsKey(name) || displayNameAsms.ContainsKey(name)) == true;
+			return fullNameAsms.ContainsKey(name) || displayNameAsms.ContainsKey(name);
 		}
 
 		internal static ModuleDescriptor FindModule(String asmName, String className)
