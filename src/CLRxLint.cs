@@ -211,7 +211,7 @@ namespace Cyvora.CLRxLint
 		/// </summary>
 		internal LexToken(int cval)
 			{ Assertion.PreCondition(cval >=0 && cval <= 255);
-                    	  this.cval = cval; this.tokId = (TokIds)(short)cval; }
+                    	  this.cval = cval; this.tokId = (TokIds)cval; }
 
 		internal string		Sval
 			{ get { return sval; } }

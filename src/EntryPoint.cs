@@ -252,12 +252,11 @@ namespace Cyvora.CLRxLint
                     }
                     catch(CLRxLintError e1)
                     {
-                        // The 0 passed first is the same in every failure path here.
-                        result.Add(0, asmDsplPath, e1.Message, e1);
+                        result.Add(ProcessingResult.ERROR, asmDsplPath, e1.Message, e1);
                     } catch(Assertion e2) {
-                        result.Add(0, asmDsplPath, e2.Message, e2);
+                        result.Add(ProcessingResult.ERROR, asmDsplPath, e2.Message, e2);
                     } catch(Exception e3) {
-                        result.Add(0, asmDsplPath, "CLR system error: " + e3.Message, e3);
+                        result.Add(ProcessingResult.ERROR, asmDsplPath, "CLR system error: " + e3.Message, e3);
                     }
                 }
             }
@@ -272,11 +271,11 @@ namespace Cyvora.CLRxLint
                 }
                 catch(CLRxLintError e1)
                 {
-                    result.Add(0, e1.AsmDisplayName, e1.Message, e1);
+                    result.Add(ProcessingResult.ERROR, e1.AsmDisplayName, e1.Message, e1);
                 } catch(Assertion e2) {
-                    result.Add(0, null, e2.Message, e2);
+                    result.Add(ProcessingResult.ERROR, null, e2.Message, e2);
                 } catch(Exception e3) {
-                    result.Add(0, null, "CLR system error: " + e3.Message, e3);
+                    result.Add(ProcessingResult.ERROR, null, "CLR system error: " + e3.Message, e3);
                 }
             }
 
@@ -288,11 +287,11 @@ namespace Cyvora.CLRxLint
                 }
                 catch(CLRxLintError e1)
                 {
-                    result.Add(0, e1.AsmDisplayName, e1.Message, e1);
+                    result.Add(ProcessingResult.ERROR, e1.AsmDisplayName, e1.Message, e1);
                 } catch(Assertion e2) {
-                    result.Add(0, null, e2.Message, e2);
+                    result.Add(ProcessingResult.ERROR, null, e2.Message, e2);
                 } catch(Exception e3) {
-                    result.Add(0, null, "CLR system error: " + e3.Message, e3);
+                    result.Add(ProcessingResult.ERROR, null, "CLR system error: " + e3.Message, e3);
                 }   
             }
             

@@ -772,7 +772,7 @@ namespace Cyvora.CLRxLint
 				{
 					//escape\slash found
 					next = reader.Read();
-					if (next == -1) 
+					if (next == EOF) 
 					{
 						//that's end of file, we can't handle it here
 						throw new LexerError(GetErrMsg("Not terminated string."));
@@ -877,7 +877,7 @@ namespace Cyvora.CLRxLint
 		/// <param name="c">the last character readed</param>
 		private void SkipWhitespaces(ref int c)
 		{
-			while((c=reader.Read())!=-1 && IsWhiteSpace((ushort)c))
+			while((c=reader.Read())!=EOF && IsWhiteSpace(c))
 			{
 				if (c == '\n') 
 				{
@@ -958,7 +958,7 @@ namespace Cyvora.CLRxLint
 
 		private void UnwindBuffer() 
 		{
-			object[] st = (object[])buffer.ToArray();
+			object[] st = buffer.ToArray();
 			for (int i=st.Length-1; i>=0; i--)
 			{
 				//put back a delimiter...
@@ -990,7 +990,7 @@ namespace Cyvora.CLRxLint
 						{
 							c = reader.Read();
 						}
-						while(c!=-1 && c!='\r' && c!='\n');
+						while(c!=EOF && c!='\r' && c!='\n');
 						if(c==EOF) 
 						{
 							break;
@@ -1028,7 +1028,7 @@ namespace Cyvora.CLRxLint
 
 		private bool IsReservedWordToken(TokIds id)
 		{
-			return id >= TokIds.KW_ABSTRACT && id <= TokIds.INSTR_LDC_I4_M1 + 1;
+			return id >= TokIds.KW_ABSTRACT && id <= TokIds.INSTR_UN;
 		}
 		/// <summary>
 		/// Skip till match to the specified bracket (useful when the lexer encounters a syntax error)
@@ -1047,7 +1047,7 @@ namespace Cyvora.CLRxLint
 				{
 					SkipComments();
 				} 
-				while (ParseString(buf) != null || ((ch = reader.Read()) != bracket && ch != -1));
+				while (ParseString(buf) != null || ((ch = reader.Read()) != bracket && ch != EOF));
 			}
 			catch(IOException ex)
 			{
@@ -1077,7 +1077,7 @@ namespace Cyvora.CLRxLint
 							return null;
 						}
 						int ch = this.reader.Read();
-						return ch == -1 ? null : new LexToken(ch);
+						return ch == EOF ? null : new LexToken(ch);
 					}
 					case LexerStates.STATE_RESERVED_WORD:
 					{
@@ -1154,7 +1154,7 @@ namespace Cyvora.CLRxLint
 						StringBuilder name = new StringBuilder();
 						StringBuilder buf = new StringBuilder(10);
 						LexToken tok;
-						int ch = -1;
+						int ch = EOF;
 						if (this.buffer.Count > 0) 
 						{
 							tok = (LexToken)this.buffer.Pop();
@@ -1246,7 +1246,7 @@ namespace Cyvora.CLRxLint
 							return res;
 
 						int ch = this.reader.Read();
-						return ch == -1 ? null : new LexToken(ch);
+						return ch == EOF ? null : new LexToken(ch);
 					}
 					default:
 						throw new Assertion("Invalid lexer state: "+(int)state);

@@ -1153,8 +1153,8 @@ namespace Cyvora.CLRxLint
 			// The label is read as hexadecimal after the three-character "IL_" prefix, so the
 			// weight of the first digit is the count of remaining digits minus one. For example,
 			// "IL_001a" starts at i = 3 and gives 0x001a = 26.
-			int i = label.Length-3-1;
-			for (int j = 3; j < label.Length; j++)
+			int i = label.Length-LABEL_PREFIX.Length-1;
+			for (int j = LABEL_PREFIX.Length; j < label.Length; j++)
 			{
 				char ch = label[j];
 				if (ch >= '0' && ch <= '9')
