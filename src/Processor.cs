@@ -54,8 +54,8 @@ namespace Cyvora.CLRxLint
 					foreach (MethodDescriptor methodDx in moduleDx.Globals)
 						AnalyzeMethod(methodDx);
 					foreach (ClassDescriptor classDx in moduleDx.Classes)
-						foreach (ArrayList ctors in classDx.Methods.Values)
-							foreach (MethodDescriptor methodDx in ctors)
+						foreach (ArrayList methodsWithSameName in classDx.Methods.Values)
+							foreach (MethodDescriptor methodDx in methodsWithSameName)
 								AnalyzeMethod(methodDx);
 				}
 			}
@@ -158,8 +158,8 @@ namespace Cyvora.CLRxLint
 					case InstrIds.INSTR_JMP:
 					case InstrIds.INSTR_NEWOBJ:
 					{
-						MethodInstrDescriptor fieldInstrDx = (MethodInstrDescriptor) instrDx;
-						MethodDescriptor calledMethodDx = fieldInstrDx.MethodDx;
+						MethodInstrDescriptor methodInstrDx = (MethodInstrDescriptor) instrDx;
+						MethodDescriptor calledMethodDx = methodInstrDx.MethodDx;
 						// The callee is analysed first, so its ThrowsTypes have been validated
 						// before they are propagated to this call site.
 						AnalyzeMethod(calledMethodDx);
@@ -689,9 +689,9 @@ namespace Cyvora.CLRxLint
 				//check types
 				foreach (ClassDescriptor classDx in moduleDx.Classes)
 				{
-					foreach (ArrayList ctors in classDx.Methods.Values)
+					foreach (ArrayList methodsWithSameName in classDx.Methods.Values)
 					{
-						foreach (MethodDescriptor methodDx in ctors)
+						foreach (MethodDescriptor methodDx in methodsWithSameName)
 						{
 							CheckUnusedAttrsInMethod(types, methodDx);
 							if (types.Count == 0) return;
@@ -977,32 +977,32 @@ namespace Cyvora.CLRxLint
 			typeDx.MarkOverloadedMethods();
 			{
 				ArrayList matchList = new ArrayList(2);
-				foreach (ArrayList ctors in typeDx.Methods.Values)
+				foreach (ArrayList methodsWithSameName in typeDx.Methods.Values)
 				{
 					// A list with a single method has nothing to be confused with.
-					if (ctors.Count <= 1) continue;
+					if (methodsWithSameName.Count <= 1) continue;
 					bool removed = true;
 					while (removed)
 					{
 						removed = false;
-						int tail = ctors.Count - 1;
+						int tail = methodsWithSameName.Count - 1;
 						// The last index has no later element to compare with, so the outer loop
 						// stops one short.
 						for (int i = 0; i < tail; i++) //exclude last index
 						{
 							matchList.Clear();
-							for (int j = i + 1; j < ctors.Count; j++)
+							for (int j = i + 1; j < methodsWithSameName.Count; j++)
 							{
-								if (!Utils.IsDistinct(((MethodDescriptor) ctors[j]).Info, ((MethodDescriptor) ctors[i]).Info)) 
+								if (!Utils.IsDistinct(((MethodDescriptor) methodsWithSameName[j]).Info, ((MethodDescriptor) methodsWithSameName[i]).Info)) 
 								{
-									matchList.Add(ctors[j]);
+									matchList.Add(methodsWithSameName[j]);
 								}
 							}
 							if (matchList.Count > 0)
 							{
-								result.Add((byte)ResultCat.Warning, moduleDx.AsmDx.DisplayName, string.Format("Method '{0}' has one or more overloaded methods which signatures differ only by custom modifiers. Such methods will be skipped.",  Utils.GetMethodDesc(((MethodDescriptor) ctors[i]).Info)));
-								ctors.Remove(ctors[i]);
-								foreach (object obj in matchList) ctors.Remove(obj);
+								result.Add((byte)ResultCat.Warning, moduleDx.AsmDx.DisplayName, string.Format("Method '{0}' has one or more overloaded methods which signatures differ only by custom modifiers. Such methods will be skipped.",  Utils.GetMethodDesc(((MethodDescriptor) methodsWithSameName[i]).Info)));
+								methodsWithSameName.Remove(methodsWithSameName[i]);
+								foreach (object obj in matchList) methodsWithSameName.Remove(obj);
 								// The list shrank, so the scan restarts with a fresh tail index.
 								removed = true; //list size was decreased - try again
 								break;
@@ -1788,14 +1788,14 @@ namespace Cyvora.CLRxLint
 			else
 			{
 				//'ctors are not overloaded; method overloading is rare case; dispatch ase for at least 2 occurences
-				ArrayList ctors = ((ClassDescriptor) dx).GetMethodsList(methodName);
+				ArrayList methodsWithSameName = ((ClassDescriptor) dx).GetMethodsList(methodName);
 				//the same as 'if (method.Name.Equals(methodName)))' in the loop down
-				if (ctors != null && ctors.Count > 0) //ctors.Count can be 0 if all methods signatures are mangled because of custom attr modifiers
+				if (methodsWithSameName != null && methodsWithSameName.Count > 0) //methodsWithSameName.Count can be 0 if all methods signatures are mangled because of custom attr modifiers
 				{
 					// A lone non-overloaded method is taken by name without parsing the signature.
-					if (ctors.Count == 1 && !((MethodDescriptor) ctors[0]).IsOverloaded)
+					if (methodsWithSameName.Count == 1 && !((MethodDescriptor) methodsWithSameName[0]).IsOverloaded)
 					{
-						methodDx = (MethodDescriptor) ctors[0];
+						methodDx = (MethodDescriptor) methodsWithSameName[0];
 						//also skip signature
 						SkipUntilBracket('{', lexer);
 						
@@ -1808,7 +1808,7 @@ namespace Cyvora.CLRxLint
 							Assertion.Invariant(sigDx != null);
 							SkipImplAttr(lexer);
 							ILCharTermCheck(lexer, '{');
-							methodDx = MatchMethodSignature(methodName, ctors, sigDx);
+							methodDx = MatchMethodSignature(methodName, methodsWithSameName, sigDx);
 							if (methodDx == null) //matching failed (for example protected member overload lookup)
 							{
 								result.Add((byte)ResultCat.Warning, moduleDx.AsmDx.DisplayName, string.Format("Method '{0}' cannot be processed and will be skipped.", Utils.GetMethodDesc(((ClassDescriptor) dx).ClassNameDx.ClassName, methodName, sigDx)));
