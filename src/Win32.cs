@@ -19,10 +19,7 @@ namespace Cyvora.CLRxLint {
         private RegistryKey GetDotNetRootKey() {
             // Returns the framework root key under HKLM. A missing key is reported as a
             // CLRxLintError, never as null, so callers may dereference the result.
-            RegistryKey dotNetKey;
-
-            dotNetKey = Registry.LocalMachine;
-            dotNetKey = dotNetKey.OpenSubKey("SOFTWARE\\Microsoft\\.NETFramework");
+            RegistryKey dotNetKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\.NETFramework");
             if (dotNetKey == null) {
                 throw new CLRxLintError(".NET SDK is not installed or installation is invalid.");
             }
